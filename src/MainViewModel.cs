@@ -20,7 +20,8 @@ namespace DataHunter
     {
         private readonly HttpClient _httpClient = new HttpClient();
         private readonly DispatcherTimer _timer;
-        private const string ApiUrl = "https://api.example/api/orden-produccion/ordenes/area/widget";
+        private readonly string _api = Environment.GetEnvironmentVariable("DATAHUNTER_API") ?? "https://api.example";
+        private const string ApiUrl = "/api/orden-produccion/ordenes/area/widget";
         public ObservableCollection<Indicador> Indicadores { get; set; } = new ObservableCollection<Indicador>();
         private string BTkn;
         public MainViewModel()
@@ -44,7 +45,7 @@ namespace DataHunter
         {
             try
             {
-                var request = new HttpRequestMessage(HttpMethod.Post, "https://api.example/api/auth/signin");
+                var request = new HttpRequestMessage(HttpMethod.Post, _api + "/api/auth/signin");
                 var content = new StringContent("{\"username\":\"user@example.com\",\"password\":\"YOUR_PASSWORD\"}", Encoding.UTF8, "application/json");
                 request.Content = content;
                 var response = await _httpClient.SendAsync(request);
@@ -66,7 +67,7 @@ namespace DataHunter
         {
             try
             {
-                var request = new HttpRequestMessage(HttpMethod.Get, ApiUrl);
+                var request = new HttpRequestMessage(HttpMethod.Get, _api + ApiUrl);
                 request.Headers.Add("Authorization", BTkn);
                 var response = await _httpClient.SendAsync(request);
                 response.EnsureSuccessStatusCode();
