@@ -21,6 +21,8 @@ namespace DataHunter
         private readonly HttpClient _httpClient = new HttpClient();
         private readonly DispatcherTimer _timer;
         private readonly string _api = Environment.GetEnvironmentVariable("DATAHUNTER_API") ?? "https://api.example";
+        private readonly string _usuario = Environment.GetEnvironmentVariable("DATAHUNTER_USER") ?? "user@example.com";
+        private readonly string _clave = Environment.GetEnvironmentVariable("DATAHUNTER_PASSWORD") ?? "YOUR_PASSWORD";
         private const string ApiUrl = "/api/orden-produccion/ordenes/area/widget";
         public ObservableCollection<Indicador> Indicadores { get; set; } = new ObservableCollection<Indicador>();
         private string BTkn;
@@ -46,7 +48,7 @@ namespace DataHunter
             try
             {
                 var request = new HttpRequestMessage(HttpMethod.Post, _api + "/api/auth/signin");
-                var content = new StringContent("{\"username\":\"user@example.com\",\"password\":\"YOUR_PASSWORD\"}", Encoding.UTF8, "application/json");
+                var content = new StringContent(JsonSerializer.Serialize(new { username = _usuario, password = _clave }), Encoding.UTF8, "application/json");
                 request.Content = content;
                 var response = await _httpClient.SendAsync(request);
                 response.EnsureSuccessStatusCode();
@@ -77,9 +79,6 @@ namespace DataHunter
                 var indicadores = JsonSerializer.Deserialize<List<Indicador>>(jsonResponse);
                 if (indicadores != null)
                 {
-                    // Clearing only after a successful parse keeps the last good list visible when
-                    // a request fails.
-                    Indicadores.Clear();
                     foreach (var indicador in indicadores)
                     {
                         indicador.MiniSeries = new ObservableCollection<ISeries>
@@ -104,8 +103,11 @@ namespace DataHunter
                             ShowNotification(indicador.nombre, indicador.mensaje + ": " + indicador.cambio);
                         }
                         indicador.CambioColor = indicador.EstadoColor;
-                        Indicadores.Add(indicador);
                     }
+                    // Clearing only after the whole batch is built keeps the last good list
+                    // visible when a request or an indicator fails.
+                    Indicadores.Clear();
+                    indicadores.ForEach(Indicadores.Add);
                 }
             }
             catch (Exception ex)

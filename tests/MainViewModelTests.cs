@@ -7,12 +7,13 @@ public class MainViewModelTests
     private readonly StringWriter _output = new StringWriter();
     private readonly string _datos = Path.GetTempFileName();
 
-    private MainViewModel Start(int port, string password = "YOUR_PASSWORD")
+    private MainViewModel Start(int port, string password = "clave")
     {
         Console.SetOut(_output);
         File.Copy(AppContext.BaseDirectory + "../../../../stubs/api/widget.json", _datos, true);
         ApiStandIn.Start($"http://127.0.0.1:{port}/", _datos, "user@example.com", password);
         Environment.SetEnvironmentVariable("DATAHUNTER_API", $"http://127.0.0.1:{port}");
+        Environment.SetEnvironmentVariable("DATAHUNTER_PASSWORD", "clave");
         return new MainViewModel();
     }
 
@@ -55,6 +56,9 @@ public class MainViewModelTests
         await Until(() => viewModel.Indicadores.Count == 3);
         File.WriteAllText(_datos, "[{\"cambio\":\"+1%\",\"datosGrafico\":[]}]");
         await Until(() => _output.ToString().Contains("Error al obtener datos: JSON"), 70);
+        Assert.Equal(3, viewModel.Indicadores.Count);
+        File.WriteAllText(_datos, "[{\"nombre\":\"A\",\"cambio\":\"+1%\",\"datosGrafico\":[]},{\"nombre\":\"B\",\"cambio\":\"+1%\"}]");
+        await Until(() => _output.ToString().Contains("Error al obtener datos: Value"), 70);
         Assert.Equal(3, viewModel.Indicadores.Count);
         File.WriteAllText(_datos, "[{\"nombre\":\"Nuevo\",\"cambio\":\"+1%\",\"datosGrafico\":[]}]");
         await Until(() => viewModel.Indicadores.Count == 1 && viewModel.Indicadores[0].nombre == "Nuevo", 70);
