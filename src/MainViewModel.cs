@@ -25,7 +25,7 @@ namespace DataHunter
         private readonly string _clave = Environment.GetEnvironmentVariable("DATAHUNTER_PASSWORD") ?? "YOUR_PASSWORD";
         private const string ApiUrl = "/api/orden-produccion/ordenes/area/widget";
         public ObservableCollection<Indicador> Indicadores { get; set; } = new ObservableCollection<Indicador>();
-        private string BTkn;
+        private string _token;
         public MainViewModel()
         {
             _timer = new DispatcherTimer
@@ -56,11 +56,11 @@ namespace DataHunter
                 var jsonDocument = JsonDocument.Parse(jsonResponse);
                 // The header value is stored with its scheme prefix, so CargarDatos adds it
                 // unchanged.
-                BTkn = "Bearer " + jsonDocument.RootElement.GetProperty("token").GetString();
+                _token = "Bearer " + jsonDocument.RootElement.GetProperty("token").GetString();
             }
             catch (Exception ex)
             {
-                // On failure BTkn keeps its previous value, and the data request still runs with
+                // On failure _token keeps its previous value, and the data request still runs with
                 // it.
                 Console.WriteLine("Error en autenticación: " + ex.Message);
             }
@@ -70,7 +70,7 @@ namespace DataHunter
             try
             {
                 var request = new HttpRequestMessage(HttpMethod.Get, _api + ApiUrl);
-                request.Headers.Add("Authorization", BTkn);
+                request.Headers.Add("Authorization", _token);
                 var response = await _httpClient.SendAsync(request);
                 response.EnsureSuccessStatusCode();
                 var jsonResponse = await response.Content.ReadAsStringAsync();
